@@ -1,0 +1,90 @@
+using System.Linq;
+using Org.BouncyCastle.Asn1.Nist;
+using Org.BouncyCastle.Asn1.X9;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Asymmetric;
+using Org.BouncyCastle.Crypto.Fips;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Utilities;
+using Org.BouncyCastle.Utilities.Encoders;
+using SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider.Contracts;
+
+namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
+{
+    /// <summary>
+    /// ECDH on P-256. GenerateKeyPair must run before GetAnalyzingString or CalculateSharedKey, or
+    /// the key properties are null.
+    /// </summary>
+    public class DiffieHellmanCalculation : IDiffieHellmanCalculation
+    {
+        private const int LengthOfPublicKeyComponentInBytes = 32;
+
+        private AsymmetricECPrivateKey _analyzeString { get; set; }
+
+        private AsymmetricECPublicKey _analyzingString { get; set; }
+
+        public byte[] GetAnalyzingString()
+        {
+            // Coordinates are fixed at 32 bytes each, because big-integer encoding drops leading
+            // zeros.
+            var xcoordinate = CryptoHelper.ResizeArray(_analyzingString.W.XCoord.ToBigInteger().ToByteArrayUnsigned(), LengthOfPublicKeyComponentInBytes);
+            var ycoordinate = CryptoHelper.ResizeArray(_analyzingString.W.YCoord.ToBigInteger().ToByteArrayUnsigned(), LengthOfPublicKeyComponentInBytes);
+
+            // Gives 64 bytes, X followed by Y, with no point-format prefix.
+            return xcoordinate.Concat(ycoordinate).ToArray();
+        }
+
+        /// <summary>
+        /// Expects the 64-byte X||Y form that GetAnalyzingString produces.
+        /// </summary>
+        public byte[] CalculateSharedKey(byte[] otherPartysAnalyzingString)
+        {
+            var agreementCalculator = CryptoServicesRegistrar.CreateService(_analyzeString)
+                .CreateAgreementCalculator(FipsEC.Cdh);
+
+            string hexPublicKey = System.BitConverter.ToString(otherPartysAnalyzingString).Replace("-", "");
+            // Adding 0x04 turns it into an uncompressed SEC1 point, 65 bytes, which X9ECPoint can
+            // decode.
+            hexPublicKey = "04" + hexPublicKey;
+            var decoded = Hex.Decode(hexPublicKey);
+
+            var parameters = NistNamedCurves.GetByName("P-256").Curve;
+            // Decoding checks the point against the curve, so malformed input throws here.
+            var ecPoint = new X9ECPoint(parameters, decoded);
+
+            AsymmetricECPublicKey ecPublicKeyParameters = new AsymmetricECPublicKey(FipsEC.Alg,
+                FipsEC.DomainParams.P256, ecPoint.Point);
+
+            return agreementCalculator.Calculate(ecPublicKeyParameters);
+        }
+
+        public void GenerateKeyPair()
+        {
+            var ecParameters = ECDomainParametersIndex.LookupDomainParameters(FipsEC.DomainParams.P256);
+
+            var drbg = GenerateRandomNumber();
+
+            var keyPair = CryptoServicesRegistrar.CreateGenerator(
+                new FipsEC.KeyGenerationParameters(ecParameters), drbg)
+            .GenerateKeyPair();
+
+            _analyzeString = keyPair.PrivateKey;
+            _analyzingString = keyPair.PublicKey;
+        }
+
+        private SecureRandom GenerateRandomNumber()
+        {
+            byte[] extraBytes = Strings.ToUtf8ByteArray("Personalization String");
+            var entropyRandom = new SecureRandom();
+            // The DRBG is seeded with 32 bytes from SecureRandom, and the personalization string
+            // and additional input are fixed.
+            var drbg = CryptoServicesRegistrar.CreateService(FipsDrbg.Sha256)
+                .FromEntropySource(entropyRandom, true)
+                .SetPersonalizationString(extraBytes)
+                .Build(entropyRandom.GenerateSeed(LengthOfPublicKeyComponentInBytes), true,
+                    Strings.ToByteArray("Additional Input"));
+
+            return drbg;
+        }
+    }
+}
