@@ -1,0 +1,7 @@
+namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider.Contracts
+{
+    public interface ICertificateProvider
+    {
+        byte[] GetCertificate();
+    }
+}

@@ -1,0 +1,11 @@
+namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider.Contracts
+{
+    public interface IDiffieHellmanCalculation
+    {
+        byte[] GetAnalyzingString();
+
+        byte[] CalculateSharedKey(byte[] otherPartysAnalyzingString);
+
+        void GenerateKeyPair();
+    }
+}

@@ -1,0 +1,9 @@
+namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider.Contracts
+{
+    public interface IEcdsaCalculation
+    {
+        byte[] SignDigest(byte[] message);
+
+        void SetAnalyzeString(byte[] analyzeString);
+    }
+}

@@ -1,0 +1,7 @@
+namespace SHS.SAT.CommunicationFramework.Fapi.FapiUtilities.Contracts
+{
+    public interface IFapiAccessoryDecoder
+    {
+        byte[] RetrieveMessage(string fileName);
+    }
+}
