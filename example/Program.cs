@@ -38,10 +38,11 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider.Ex
             var second = new DiffieHellmanCalculation();
             first.GenerateKeyPair();
             second.GenerateKeyPair();
+            byte[] publicKey = first.GetAnalyzingString();
             byte[] sharedKey = first.CalculateSharedKey(second.GetAnalyzingString());
-            Console.WriteLine($"public key: {Convert.ToHexStringLower(first.GetAnalyzingString())}");
+            Console.WriteLine($"public key: {Convert.ToHexStringLower(publicKey)}");
             Console.WriteLine($"shared key: {Convert.ToHexStringLower(sharedKey)}");
-            Console.WriteLine($"both sides agree: {sharedKey.SequenceEqual(second.CalculateSharedKey(first.GetAnalyzingString()))}");
+            Console.WriteLine($"both sides agree: {sharedKey.SequenceEqual(second.CalculateSharedKey(publicKey))}");
 
             Console.WriteLine($"hmac: {Convert.ToHexStringLower(new HmacCalculation().Calculate(sharedKey, message))}");
         }

@@ -228,7 +228,7 @@ namespace Org.BouncyCastle.Crypto.Fips
 
     public static class FipsDrbg
     {
-        public static readonly FipsAlgorithm Sha256 = new FipsAlgorithm("SHA-256");
+        public static readonly FipsAlgorithm Sha256 = FipsShs.Sha256;
     }
 
     public static class FipsEC
