@@ -13,22 +13,22 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
 {
     /// <summary>
     /// ECDH on P-256. GenerateKeyPair must run before GetAnalyzingString or CalculateSharedKey, or
-    /// the key properties are null.
+    /// the key fields are null.
     /// </summary>
     public class DiffieHellmanCalculation : IDiffieHellmanCalculation
     {
         private const int LengthOfPublicKeyComponentInBytes = 32;
 
-        private AsymmetricECPrivateKey _analyzeString { get; set; }
+        private AsymmetricECPrivateKey _privateKey;
 
-        private AsymmetricECPublicKey _analyzingString { get; set; }
+        private AsymmetricECPublicKey _publicKey;
 
         public byte[] GetAnalyzingString()
         {
             // Coordinates are fixed at 32 bytes each, because big-integer encoding drops leading
             // zeros.
-            var xcoordinate = CryptoHelper.ResizeArray(_analyzingString.W.XCoord.ToBigInteger().ToByteArrayUnsigned(), LengthOfPublicKeyComponentInBytes);
-            var ycoordinate = CryptoHelper.ResizeArray(_analyzingString.W.YCoord.ToBigInteger().ToByteArrayUnsigned(), LengthOfPublicKeyComponentInBytes);
+            var xcoordinate = CryptoHelper.ResizeArray(_publicKey.W.XCoord.ToBigInteger().ToByteArrayUnsigned(), LengthOfPublicKeyComponentInBytes);
+            var ycoordinate = CryptoHelper.ResizeArray(_publicKey.W.YCoord.ToBigInteger().ToByteArrayUnsigned(), LengthOfPublicKeyComponentInBytes);
 
             // Gives 64 bytes, X followed by Y, with no point-format prefix.
             return xcoordinate.Concat(ycoordinate).ToArray();
@@ -37,12 +37,12 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
         /// <summary>
         /// Expects the 64-byte X||Y form that GetAnalyzingString produces.
         /// </summary>
-        public byte[] CalculateSharedKey(byte[] otherPartysAnalyzingString)
+        public byte[] CalculateSharedKey(byte[] otherPartysPublicKey)
         {
-            var agreementCalculator = CryptoServicesRegistrar.CreateService(_analyzeString)
+            var agreementCalculator = CryptoServicesRegistrar.CreateService(_privateKey)
                 .CreateAgreementCalculator(FipsEC.Cdh);
 
-            string hexPublicKey = System.BitConverter.ToString(otherPartysAnalyzingString).Replace("-", "");
+            string hexPublicKey = System.BitConverter.ToString(otherPartysPublicKey).Replace("-", "");
             // Adding 0x04 turns it into an uncompressed SEC1 point, 65 bytes, which X9ECPoint can
             // decode.
             hexPublicKey = "04" + hexPublicKey;
@@ -68,8 +68,8 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
                 new FipsEC.KeyGenerationParameters(ecParameters), drbg)
             .GenerateKeyPair();
 
-            _analyzeString = keyPair.PrivateKey;
-            _analyzingString = keyPair.PublicKey;
+            _privateKey = keyPair.PrivateKey;
+            _publicKey = keyPair.PublicKey;
         }
 
         private SecureRandom GenerateRandomNumber()

@@ -17,14 +17,14 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
     public class EcdsaCalculation : IEcdsaCalculation
     {
         private const int LengthOfSignatureComponentInBytes = 32;
-        private AsymmetricECPrivateKey _analyzeString { get; set; }
+        private AsymmetricECPrivateKey _privateKey;
 
         /// <summary>
         /// The message is hashed inside with SHA-256, so the caller passes raw data, not a digest.
         /// </summary>
         public byte[] SignDigest(byte[] message)
         {
-            var calculator = CryptoServicesRegistrar.CreateService(_analyzeString, new SecureRandom())
+            var calculator = CryptoServicesRegistrar.CreateService(_privateKey, new SecureRandom())
                 .CreateSignatureFactory(FipsEC.Dsa.WithDigest(FipsShs.Sha256))
                 .CreateCalculator();
 
@@ -36,10 +36,10 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
             return ConvertToBinarySignature(calculator.GetResult().Collect());
         }
 
-        public void SetAnalyzeString(byte[] analyzeString)
+        public void SetAnalyzeString(byte[] privateKey)
         {
             // Non-EC keys give null here, and then SignDigest fails.
-            _analyzeString = AsymmetricKeyFactory.CreatePrivateKey(analyzeString) as AsymmetricECPrivateKey;
+            _privateKey = AsymmetricKeyFactory.CreatePrivateKey(privateKey) as AsymmetricECPrivateKey;
         }
 
         private static byte[] ConvertToBinarySignature(byte[] asnSig)

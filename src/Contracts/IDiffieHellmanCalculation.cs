@@ -4,7 +4,7 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider.Co
     {
         byte[] GetAnalyzingString();
 
-        byte[] CalculateSharedKey(byte[] otherPartysAnalyzingString);
+        byte[] CalculateSharedKey(byte[] otherPartysPublicKey);
 
         void GenerateKeyPair();
     }

@@ -4,6 +4,6 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider.Co
     {
         byte[] SignDigest(byte[] message);
 
-        void SetAnalyzeString(byte[] analyzeString);
+        void SetAnalyzeString(byte[] privateKey);
     }
 }
