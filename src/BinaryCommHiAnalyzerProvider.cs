@@ -37,9 +37,9 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
 
         public byte[] GetCommHiAnalyzer()
         {
-            using (StringReader analyzeString = new StringReader(GetAnalyzeString()))
+            using (StringReader textReader = new StringReader(GetPemText()))
             {
-                PemKeyPair pemKeyPair = GetKeyPair(analyzeString);
+                PemKeyPair pemKeyPair = GetKeyPair(textReader);
 
                 // If the text holds no PEM key pair, an empty array comes back instead of an
                 // exception.
@@ -54,7 +54,7 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
             return new OpenSslPemReader(textReader).ReadObject() as PemKeyPair;
         }
 
-        private string GetAnalyzeString()
+        private string GetPemText()
         {
             // The decoded bytes are read as UTF-8 PEM text.
             return Encoding.UTF8.GetString(_decoder.RetrieveMessage(_fileName));
