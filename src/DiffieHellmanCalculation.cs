@@ -48,9 +48,9 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
             hexPublicKey = "04" + hexPublicKey;
             var decoded = Hex.Decode(hexPublicKey);
 
-            var parameters = NistNamedCurves.GetByName("P-256").Curve;
+            var curve = NistNamedCurves.GetByName("P-256").Curve;
             // Decoding checks the point against the curve, so malformed input throws here.
-            var ecPoint = new X9ECPoint(parameters, decoded);
+            var ecPoint = new X9ECPoint(curve, decoded);
 
             AsymmetricECPublicKey ecPublicKeyParameters = new AsymmetricECPublicKey(FipsEC.Alg,
                 FipsEC.DomainParams.P256, ecPoint.Point);
@@ -62,7 +62,7 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
         {
             var ecParameters = ECDomainParametersIndex.LookupDomainParameters(FipsEC.DomainParams.P256);
 
-            var drbg = GenerateRandomNumber();
+            var drbg = CreateDrbg();
 
             var keyPair = CryptoServicesRegistrar.CreateGenerator(
                 new FipsEC.KeyGenerationParameters(ecParameters), drbg)
@@ -72,19 +72,17 @@ namespace SHS.SAT.CommunicationFramework.FapiFramework.CommHiAnalyzerProvider
             _publicKey = keyPair.PublicKey;
         }
 
-        private SecureRandom GenerateRandomNumber()
+        private SecureRandom CreateDrbg()
         {
-            byte[] extraBytes = Strings.ToUtf8ByteArray("Personalization String");
+            byte[] personalizationString = Strings.ToUtf8ByteArray("Personalization String");
             var entropyRandom = new SecureRandom();
             // The DRBG is seeded with 32 bytes from SecureRandom, and the personalization string
             // and additional input are fixed.
-            var drbg = CryptoServicesRegistrar.CreateService(FipsDrbg.Sha256)
+            return CryptoServicesRegistrar.CreateService(FipsDrbg.Sha256)
                 .FromEntropySource(entropyRandom, true)
-                .SetPersonalizationString(extraBytes)
+                .SetPersonalizationString(personalizationString)
                 .Build(entropyRandom.GenerateSeed(LengthOfPublicKeyComponentInBytes), true,
                     Strings.ToByteArray("Additional Input"));
-
-            return drbg;
         }
     }
 }
