@@ -309,10 +309,10 @@ namespace Org.BouncyCastle.Crypto.Asymmetric
         {
         }
 
-        // In affine form, so that XCoord and YCoord are the real coordinates.
+        // The base class keeps Q in affine form, so XCoord and YCoord are the real coordinates.
         public ECPoint W
         {
-            get { return Q.Normalize(); }
+            get { return Q; }
         }
     }
 }
